@@ -152,6 +152,7 @@ namespace GcamDataManager
         private void LoadGcamRegionFile()
         {    
             var pathInfo = GetPath(_commonFolder, _gcamRegNameFile);
+            _gcamRegions = new List<GcamRegionInfo>();
             using (var reader = new StreamReader(pathInfo.content))
             {
                 while(!reader.EndOfStream)
@@ -600,8 +601,8 @@ namespace GcamDataManager
                     // Each region element's text is used as the region name.
                     _xRegions = rootXml.Elements("region");
                     Export(ExportMode.MultiRegion);
+                    CommonControl.MyMessageBox.Show("Exported " + this._exportFileName, MessageBoxButton.OK, this);
                 }
-                CommonControl.MyMessageBox.Show("Exported " + this._exportFileName, MessageBoxButton.OK, this);
             }
             catch (Exception ex)
             {
