@@ -327,7 +327,7 @@ namespace GcamDataManager
         {
             // The region is looked up in world first, so several component files add into one
             // region element instead of creating duplicates.
-            string xpath = $"//region[@name='{regionName}']";
+            string xpath = $"//region[@name={XPathLiteral(regionName)}]";
             XElement regionXml = world.XPathSelectElement(xpath);
             if (regionXml == null)
             {
@@ -341,6 +341,14 @@ namespace GcamDataManager
                 // in world holds the content of all files.
                 regionXml.Add(rootRegionXml.Elements());
             }
+        }
+
+        // Quotes a name for an XPath expression, so a name such as "Cote d'Ivoire" is found too.
+        private static string XPathLiteral(string value)
+        {
+            if (!value.Contains("'")) return $"'{value}'";
+            if (!value.Contains("\"")) return $"\"{value}\"";
+            return "concat('" + value.Replace("'", "',\"'\",'") + "')";
         }
         /*
         Makes configuration.xml from _configuration.xml in the input folder, rewriting
@@ -361,17 +369,18 @@ namespace GcamDataManager
             foreach (XElement node in scenarioComponents.Elements())
             {
                 string value = node.Value;
-                // Keeps the text after the first "xml/" and rebases it on the selected folder. For
-                // example, "../output/xml/land.xml" becomes "<folder>\xml\land.xml".
+                // Keeps the text after the first "xml/", or the whole path if it has none, and
+                // rebases it on the selected folder. For example, "../output/xml/land.xml" becomes
+                // "<folder>\xml\land.xml".
                 int i = value.IndexOf("xml/");
-                value = value.Substring(i + 4);
+                value = value.Substring(i < 0 ? 0 : i + 4);
                 node.Value = Path.Combine(_tbInputFolder.Text, _xmlFolder, value);
             }
             xpath = "//Files/Value[@name='xmlInputFileName']";
             var node2 = configXml.XPathSelectElement(xpath);
             string value2 = node2.Value;
             int index2 = value2.IndexOf("xml/");
-            value2 = value2.Substring(index2 + 4);
+            value2 = value2.Substring(index2 < 0 ? 0 : index2 + 4);
             node2.Value = Path.Combine(_tbInputFolder.Text, _xmlFolder, value2);
 
             string configFilePath = Path.Combine(_tbInputFolder.Text, "configuration.xml");
