@@ -459,9 +459,9 @@ namespace GcamDataManager
                 // leaves one added row per file, for the latest country only.
                 UpdateRegionSpecificFile(_agluFolder, _bioFracProdFile, info);
                 UpdateRegionSpecificFile(_agluFolder, _soilTimeScaleFile, info);
-                UpdateRegionSpecificFile(_emissionsFolder, "A_regions.csv", info);
+                UpdateRegionSpecificFile(_emissionsFolder, _emisRegionsFile, info);
                 UpdateRegionSpecificFile(_energyFolder, _subsecInterpFile, info);
-                UpdateRegionSpecificFile(_energyFolder, "A_regions.csv", info);
+                UpdateRegionSpecificFile(_energyFolder, _energyRegionsFile, info);
                 UpdateRegionSpecificFile(_energyFolder, _offshoreWindFile, info);
 
                 MessageBox.Show("Done");
@@ -557,7 +557,7 @@ namespace GcamDataManager
             try
             {
                 CommonControl.WaitCursorHelper.Set();
-                CountryInfo info = this._lbIEACountry.SelectedItem as CountryInfo; ;
+                CountryInfo info = this._lbIEACountry.SelectedItem as CountryInfo;
                 // A country is exported with its own name as the region name.
                 _region = info.Name;
                 Export(ExportMode.SingleRegion);     
