@@ -142,8 +142,8 @@ namespace GcamDataManager
                     // The region id is read from the last cell, so it is found whether or not the
                     // name was split.
                     string gcamRegionId = cells[cells.Length - 1];
-                    string name2 = GetGcamRegionNameByGcamRegionId(gcamRegionId);
-                    list.Add(new CountryInfo() { Name = name, GcamRegionId = gcamRegionId, GcamRegionName = name2 });
+                    string gcamRegionName = GetGcamRegionNameByGcamRegionId(gcamRegionId);
+                    list.Add(new CountryInfo() { Name = name, GcamRegionId = gcamRegionId, GcamRegionName = gcamRegionName });
                 }
 
             }
@@ -210,11 +210,11 @@ namespace GcamDataManager
                       XElement root = XElement.Load(file);
                       if (exportMode == ExportMode.MultiRegion)
                       {
-                          foreach (XElement rr in _xRegions)
+                          foreach (XElement regionXml in _xRegions)
                           {
                               // Each listed region gets its own region element, which collects the
                               // content of every component file in turn.
-                              ExportRegion(world, root, rr.Value);
+                              ExportRegion(world, root, regionXml.Value);
                           }
                       }
                       else
@@ -254,60 +254,60 @@ namespace GcamDataManager
         private XElement ExportGTB()
         {
             string xpath = "world/global-technology-database";
-            XElement gdtXml = new XElement("global-technology-database");
+            XElement gtbXml = new XElement("global-technology-database");
             // Files are merged in the order the iterator yields them. At every level the first
             // file that supplies a location, technology, period or value wins, and later files
             // only fill gaps.
             foreach (string file in Common.StandardUtil.FileIterator(Path.Combine(_tbInputFolder.Text, _xmlFolder), ".xml"))
             {
-                XElement tmp = XElement.Load(file);
-                XElement node = tmp.XPathSelectElement(xpath);
+                XElement fileXml = XElement.Load(file);
+                XElement node = fileXml.XPathSelectElement(xpath);
                 if (node != null)
                 {
-                    foreach (var child in node.Elements())
+                    foreach (var locationInfo in node.Elements())
                     {
-                        string sectorName = child.Attribute("sector-name").Value;
-                        string subsectorName = child.Attribute("subsector-name").Value;
+                        string sectorName = locationInfo.Attribute("sector-name").Value;
+                        string subsectorName = locationInfo.Attribute("subsector-name").Value;
                         string xpath2 = $"location-info[@sector-name='{sectorName}' and @subsector-name='{subsectorName}']";
-                        var child2 = gdtXml.XPathSelectElement(xpath2);
-                        if (child2 == null)
+                        var existingLocationInfo = gtbXml.XPathSelectElement(xpath2);
+                        if (existingLocationInfo == null)
                         {
                             // Adding an element that belongs to another tree copies it, so the
                             // loaded file is not changed.
-                            gdtXml.Add(child);
+                            gtbXml.Add(locationInfo);
                         }
                         else
                         {
                             xpath2 = Common.InputXmlMgr.GetTechXPath(null);
-                            foreach (var child3 in child.XPathSelectElements(xpath2))
+                            foreach (var tech in locationInfo.XPathSelectElements(xpath2))
                             {
-                                xpath2 = Common.InputXmlMgr.GetTechXPath(child3.Attribute("name").Value);
-                                var child4 = child2.XPathSelectElement(xpath2);
-                                if (child4 == null)
+                                xpath2 = Common.InputXmlMgr.GetTechXPath(tech.Attribute("name").Value);
+                                var existingTech = existingLocationInfo.XPathSelectElement(xpath2);
+                                if (existingTech == null)
                                 {
-                                    child2.Add(child3);
+                                    existingLocationInfo.Add(tech);
                                 }
                                 else
                                 {
-                                    foreach (var child5 in child3.Elements("period"))
+                                    foreach (var period in tech.Elements("period"))
                                     {
-                                        var year = child5.Attribute("year").Value;
+                                        var year = period.Attribute("year").Value;
                                         xpath2 = $"period[@year='{year}']";
-                                        var child6 = child4.XPathSelectElement(xpath2);
-                                        if (child6 == null)
+                                        var existingPeriod = existingTech.XPathSelectElement(xpath2);
+                                        if (existingPeriod == null)
                                         {
-                                            child4.Add(child5);
+                                            existingTech.Add(period);
                                         }
                                         else
                                         {
-                                            foreach (var child7 in child5.Elements())
+                                            foreach (var periodValue in period.Elements())
                                             {
                                                 // Values are matched by element name only, so a
                                                 // period keeps the first value of each name.
-                                                var value = child6.Element(child7.Name);
-                                                if (value == null)
+                                                var existingValue = existingPeriod.Element(periodValue.Name);
+                                                if (existingValue == null)
                                                 {
-                                                    child6.Add(child7);
+                                                    existingPeriod.Add(periodValue);
                                                 }
                                                    
                                             }
@@ -320,7 +320,7 @@ namespace GcamDataManager
                     
                 }
             }
-            return gdtXml;
+            return gtbXml;
         }
 
         private static void ExportRegion(XElement world, XElement rootXml, string regionName)
@@ -377,11 +377,11 @@ namespace GcamDataManager
                 node.Value = Path.Combine(_tbInputFolder.Text, _xmlFolder, value);
             }
             xpath = "//Files/Value[@name='xmlInputFileName']";
-            var node2 = configXml.XPathSelectElement(xpath);
-            string value2 = node2.Value;
-            int index2 = value2.IndexOf("xml/");
-            value2 = value2.Substring(index2 < 0 ? 0 : index2 + 4);
-            node2.Value = Path.Combine(_tbInputFolder.Text, _xmlFolder, value2);
+            var inputFileNode = configXml.XPathSelectElement(xpath);
+            string inputFileName = inputFileNode.Value;
+            int index = inputFileName.IndexOf("xml/");
+            inputFileName = inputFileName.Substring(index < 0 ? 0 : index + 4);
+            inputFileNode.Value = Path.Combine(_tbInputFolder.Text, _xmlFolder, inputFileName);
 
             string configFilePath = Path.Combine(_tbInputFolder.Text, "configuration.xml");
             configXml.Save(configFilePath);
@@ -423,8 +423,8 @@ namespace GcamDataManager
                     {
                         while (!reader.EndOfStream)
                         {
-                            string line1 = reader.ReadLine();
-                            string[] cells = line1.Split(',');
+                            string line = reader.ReadLine();
+                            string[] cells = line.Split(',');
 
                             if (cells.Length > 2)
                             {
@@ -435,14 +435,14 @@ namespace GcamDataManager
                                 }
                                 if (name == info.Name)
                                 {
-                                    string obr = cells[cells.Length - 1];
+                                    string regionId = cells[cells.Length - 1];
                                     // The matching country's region id in the last column is
                                     // replaced by the new region id 33.
-                                    line1 = line1.Replace(obr, "33");
+                                    line = line.Replace(regionId, "33");
                                 }
                             }
 
-                            writer.WriteLine(line1);
+                            writer.WriteLine(line);
                         }
                     }
                 }
@@ -510,14 +510,14 @@ namespace GcamDataManager
                         }
                         // Splitting and rejoining on ',' reproduces the other cells unchanged,
                         // including quoted values that held a comma.
-                        string line2 = cells[0];
+                        string newLine = cells[0];
                         for (int i = 1; i < cells.Length; i++)
                         {
-                            line2 = line2 + "," + cells[i];
+                            newLine = newLine + "," + cells[i];
                         }
                         using (var writer = File.AppendText(pathInfo.filename))
                         {
-                            writer.WriteLine(line2);
+                            writer.WriteLine(newLine);
                         }
             
                         done = true;
