@@ -119,7 +119,7 @@ namespace GcamDataManager
         {
             var pathInfo = GetPath(_commonFolder, _isoRegFile);
             List<CountryInfo> list = new List<CountryInfo>();
-            using (var reader = new StreamReader(pathInfo.content))
+            using (var reader = new StreamReader(pathInfo.origFilename))
             {
                 while(!reader.EndOfStream)
                 {
@@ -153,7 +153,7 @@ namespace GcamDataManager
         {    
             var pathInfo = GetPath(_commonFolder, _gcamRegNameFile);
             _gcamRegions = new List<GcamRegionInfo>();
-            using (var reader = new StreamReader(pathInfo.content))
+            using (var reader = new StreamReader(pathInfo.origFilename))
             {
                 while(!reader.EndOfStream)
                 {
@@ -414,7 +414,7 @@ namespace GcamDataManager
                The active files are restored from their copies first, so no cleanup is necessary.
                */
                 var pathInfo = GetPath(_commonFolder, _isoRegFile);
-                using (var reader = new StreamReader(pathInfo.content))
+                using (var reader = new StreamReader(pathInfo.origFilename))
                 {
                     // The working file was just restored from the copy and is rewritten from
                     // scratch here, while the reader streams the copy, so the same table can be
@@ -483,7 +483,7 @@ namespace GcamDataManager
 
             // Reads the pristine copy and appends to the restored working file, so the appended
             // row always follows the original rows.
-            using (var reader = new StreamReader(pathInfo.content))
+            using (var reader = new StreamReader(pathInfo.origFilename))
             {
                 while (!reader.EndOfStream)
                 {
@@ -537,10 +537,10 @@ namespace GcamDataManager
         /// made from the working file only the first time, and every call then overwrites the
         /// working file from that copy. Any earlier edit to the working file is discarded,
         /// including when the lists are loaded on folder selection. Returns the working path as
-        /// filename and the copy's path as content, so callers read from the copy and write to the
-        /// working file.
+        /// filename and the copy's path as origFilename, so callers read from the copy and write to
+        /// the working file.
         /// </summary>
-        private (string filename, string content) GetPath(string folder, string file)
+        private (string filename, string origFilename) GetPath(string folder, string file)
         {
             string fileName = Path.Combine(_tbInputFolder.Text, folder, file);
             string origFilename = Path.Combine(_tbInputFolder.Text, folder, "~" + file);
