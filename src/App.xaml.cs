@@ -1,5 +1,3 @@
-using System;
-
 namespace GcamDataManager
 {
     public class App : System.Windows.Application
@@ -8,11 +6,7 @@ namespace GcamDataManager
         [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "5.0.0.0")]
         public void InitializeComponent()
         {
-            #line 8 "..\..\App.xaml"
             this.StartupUri = new System.Uri("MainWindow.xaml", System.UriKind.Relative);
-            
-            #line default
-            #line hidden
         }
 
         [System.STAThreadAttribute()]
